@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Sits beside an animator; the clip's animation event calls PassEvent, which runs OnAnimationEvent.
+/// </summary>
+public class AnimationEventPasser : MonoBehaviour {
+    public Action OnAnimationEvent;
+
+    public void PassEvent() {
+        OnAnimationEvent.Execute();
+    }
+}

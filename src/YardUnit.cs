@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A unit's component; the copies that windows show disable it.
+/// </summary>
+public class YardUnit : MonoBehaviour
+{
+}

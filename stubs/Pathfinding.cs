@@ -1,0 +1,10 @@
+// Stand-in for the A* Pathfinding Project's RVOController, not its code: a component and nothing
+// more, since the game only disables it on the copies it shows in windows.
+using UnityEngine;
+
+namespace Pathfinding.RVO
+{
+    public class RVOController : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for NGUI's TweenColor and EventDelegate, not NGUI's code: once played, the tween moves
+// the colour of the Graphic on its GameObject from `from` to `to` over `duration` seconds, then
+// runs onFinished.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TweenColor : MonoBehaviour
+{
+    public Color from, to;
+    public float duration = 1f;
+    public List<EventDelegate> onFinished = new List<EventDelegate>();
+    private float factor;
+    private bool playing;
+
+    public void SetStartToCurrentValue()
+    {
+        from = GetComponent<Graphic>().color;
+    }
+
+    public void ResetToBeginning()
+    {
+        factor = 0f;
+        GetComponent<Graphic>().color = from;
+    }
+
+    public void PlayForward()
+    {
+        playing = true;
+    }
+
+    void Update()
+    {
+        if (!playing) return;
+        factor = duration > 0f ? Mathf.Min(1f, factor + Time.deltaTime / duration) : 1f;
+        GetComponent<Graphic>().color = Color.Lerp(from, to, factor);
+        if (factor < 1f) return;
+        playing = false;
+        foreach (EventDelegate call in onFinished.ToArray()) call.Execute();
+    }
+}
+
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    private readonly Callback callback;
+
+    public EventDelegate(Callback _callback)
+    {
+        callback = _callback;
+    }
+
+    public void Execute()
+    {
+        callback();
+    }
+}
