@@ -1,14 +1,10 @@
 using UnityEngine;
 
-/// <summary>
-/// A road for vehicles through its nodes, first to last.
-/// </summary>
+/// <summary>A road for vehicles through its nodes, first to last.</summary>
 public class BezierPath : MonoBehaviour {
 	public Transform[] nodes;
 
-	/// <summary>
-	/// The same nodes, last first.
-	/// </summary>
+	/// <summary>The same nodes, last first.</summary>
 	public Transform[] reverseNodes {
 		get {
 			Transform[] reversed = (Transform[])nodes.Clone();

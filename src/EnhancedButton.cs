@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Draws the eye to its button with a short scale pump.
-/// </summary>
+/// <summary>Draws the eye to its button with a short scale pump.</summary>
 public class EnhancedButton : MonoBehaviour {
     private const float pumpTime = 0.3f;
     private const float pumpScale = 1.2f;

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// A kind of unit: its name and the prefab that shows it.
-/// </summary>
+/// <summary>A kind of unit: its name and the prefab that shows it.</summary>
 [System.Serializable]
 public class EntityData
 {

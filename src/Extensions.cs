@@ -35,9 +35,7 @@ public static class Extensions {
 		return _vector;
 	}
 
-	/// <summary>
-	/// The element at _index clamped into the array, or _fallback for a null or empty array.
-	/// </summary>
+	/// <summary>The element at _index clamped into the array, or _fallback for a null or empty array.</summary>
 	public static T GetClamped<T>(T[] _array, int _index, T _fallback) {
 		if (_array == null || _array.Length == 0) {
 			return _fallback;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The game's texts, read once from Resources/Language: a "key=text" line each.
-/// </summary>
+/// <summary>The game's texts, read once from Resources/Language: a "key=text" line each.</summary>
 public static class Language {
     private static Dictionary<string, string> texts;
 

@@ -6,9 +6,7 @@ public enum MaterialType
     Grayscale
 }
 
-/// <summary>
-/// One shared material for each type, made on first use.
-/// </summary>
+/// <summary>One shared material for each type, made on first use.</summary>
 public static class Materials
 {
     private static readonly Dictionary<MaterialType, Material> materials = new Dictionary<MaterialType, Material>();

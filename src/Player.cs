@@ -2,18 +2,11 @@ using System;
 using System.Collections.Generic;
 using Mimenia.SDK.Tools;
 
-/// <summary>
-/// A player of the game. Its parts are saved and loaded through PlayerData.
-/// </summary>
+/// <summary>A player of the game; its parts are saved and loaded through PlayerData.</summary>
 public class Player {
-    /// <summary>
-    /// The local player, there from the start.
-    /// </summary>
+    // The local player, there from the start.
     public static Player Current = new Player();
-
-    /// <summary>
-    /// The player whose farm is shown: the current one unless another's is visited.
-    /// </summary>
+    // The player whose farm is shown: the current one unless another's is visited.
     public static Player Active = Current;
 
     public static event Action<Player, bool> OnLoaded;
@@ -28,10 +21,6 @@ public class Player {
         return this == Current;
     }
 
-    /// <summary>
-    /// Hands each part its data (null when there is none), then raises OnLoaded, with firstLoad
-    /// on the first load.
-    /// </summary>
     public void Load(JsonObject pData) {
         PlayerData.Load(this, pData);
 
@@ -57,9 +46,7 @@ public class PlayerQuests {
 }
 
 public class StoryQuests {
-    /// <summary>
-    /// The ids of the story quests now playing.
-    /// </summary>
+    // The story quests now playing.
     public List<string> playing = new List<string>();
 
     public bool IsAnyPlaying() {

@@ -2,45 +2,34 @@ using System;
 using System.Collections.Generic;
 using Mimenia.SDK.Tools;
 
-/// <summary>
-/// The parts of a player's save: each key is saved and loaded by the part subscribed under it.
-/// </summary>
+/// <summary>The parts of a player's save, each saved and loaded under its own key.</summary>
 public static class PlayerData {
-    private class Part {
-        public Func<Player, object> save;
-        public Action<Player, object> load;
-    }
+    private static readonly Dictionary<string, Func<Player, object>> saves = new Dictionary<string, Func<Player, object>>();
+    private static readonly Dictionary<string, Action<Player, object>> loads = new Dictionary<string, Action<Player, object>>();
 
-    private static readonly Dictionary<string, Part> parts = new Dictionary<string, Part>();
-
-    /// <summary>
-    /// A later subscription under the same key takes the place of the earlier one.
-    /// </summary>
+    // A later subscription under the same key takes the place of the earlier one.
     public static void SerializationSubscribe<T>(string pKey, Func<Player, T> pSave, Action<Player, T> pLoad) {
-        parts[pKey] = new Part {
-            save = player => pSave(player),
-            load = (player, data) => pLoad(player, data is T ? (T) data : default(T))
-        };
+        saves[pKey] = player => pSave(player);
+        loads[pKey] = (player, data) => pLoad(player, data is T ? (T) data : default(T));
     }
 
+    // A part missing from pData gets null.
     public static void Load(Player pPlayer, JsonObject pData) {
-        foreach (KeyValuePair<string, Part> part in parts) {
-            object data;
-            if (pData == null || !pData.TryGetValue(part.Key, out data))
-                data = null;
-            part.Value.load(pPlayer, data);
+        foreach (KeyValuePair<string, Action<Player, object>> load in loads) {
+            object data = null;
+            if (pData != null)
+                pData.TryGetValue(load.Key, out data);
+            load.Value(pPlayer, data);
         }
     }
 
-    /// <summary>
-    /// A part that saves null is left out.
-    /// </summary>
+    // A part that saves null is left out.
     public static JsonObject Save(Player pPlayer) {
         JsonObject data = new JsonObject();
-        foreach (KeyValuePair<string, Part> part in parts) {
-            object value = part.Value.save(pPlayer);
+        foreach (KeyValuePair<string, Func<Player, object>> save in saves) {
+            object value = save.Value(pPlayer);
             if (value != null)
-                data.Add(part.Key, value);
+                data.Add(save.Key, value);
         }
         return data;
     }

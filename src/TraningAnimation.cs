@@ -5,9 +5,7 @@ public enum TraningAnimationEnum {
     sowFields
 }
 
-/// <summary>
-/// The animator that shows one training state.
-/// </summary>
+/// <summary>The animator that shows one training state.</summary>
 [Serializable]
 public class TraningAnimation {
     public TraningAnimationEnum State;

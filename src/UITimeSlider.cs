@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Shows seconds left as the fill of a bar against its maximum.
-/// </summary>
+/// <summary>Shows seconds left as the fill of a bar against its maximum.</summary>
 public class UITimeSlider : MonoBehaviour {
     [SerializeField] private Image fill;
     [SerializeField] private int maximum = 3600;

@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// The look of a unit: its animator replays animationState.
-/// </summary>
+/// <summary>The look of a unit: its animator replays animationState.</summary>
 public class UnitAppearance : MonoBehaviour
 {
     [SerializeField] private string animationState = "idle";

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// A unit's component; the copies that windows show disable it.
-/// </summary>
+/// <summary>A unit's component; the copies that windows show disable it.</summary>
 public class YardUnit : MonoBehaviour
 {
 }

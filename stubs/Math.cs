@@ -3,186 +3,101 @@
 using System;
 using Numerics = System.Numerics;
 
-namespace UnityEngine
-{
-    public struct Vector2
-    {
-        public float x, y;
+namespace UnityEngine;
 
-        public Vector2(float _x, float _y)
-        {
-            x = _x;
-            y = _y;
+public struct Vector2 {
+    public float x, y;
+    public Vector2(float _x, float _y) { x = _x; y = _y; }
+}
+
+public struct Vector3 {
+    public float x, y, z;
+    public Vector3(float _x, float _y, float _z) { x = _x; y = _y; z = _z; }
+
+    public static Vector3 zero => new Vector3(0f, 0f, 0f);
+    public static Vector3 one => new Vector3(1f, 1f, 1f);
+    public static Vector3 operator +(Vector3 _a, Vector3 _b) => new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z);
+    public static Vector3 operator -(Vector3 _a, Vector3 _b) => new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z);
+    public static Vector3 operator *(Vector3 _a, float _d) => new Vector3(_a.x * _d, _a.y * _d, _a.z * _d);
+    public static Vector3 operator *(float _d, Vector3 _a) => _a * _d;
+    public static float Distance(Vector3 _a, Vector3 _b) => Numerics.Vector3.Distance(_a, _b);
+    public static Vector3 Lerp(Vector3 _a, Vector3 _b, float _t) => _a + (_b - _a) * Mathf.Clamp01(_t);
+    public static implicit operator Numerics.Vector3(Vector3 _v) => new Numerics.Vector3(_v.x, _v.y, _v.z);
+    public static implicit operator Vector3(Numerics.Vector3 _v) => new Vector3(_v.X, _v.Y, _v.Z);
+    public override string ToString() => string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
+}
+
+public struct Quaternion {
+    public float x, y, z, w;
+    public Quaternion(float _x, float _y, float _z, float _w) { x = _x; y = _y; z = _z; w = _w; }
+
+    public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
+
+    // As in Unity: in degrees, z first, then x, then y.
+    public static Quaternion Euler(float _x, float _y, float _z) =>
+        Numerics.Quaternion.CreateFromYawPitchRoll(_y * Mathf.Deg2Rad, _x * Mathf.Deg2Rad, _z * Mathf.Deg2Rad);
+
+    public static Quaternion Euler(Vector3 _euler) => Euler(_euler.x, _euler.y, _euler.z);
+
+    public Vector3 eulerAngles {
+        get {
+            Vector3 forward = this * new Vector3(0f, 0f, 1f), right = this * new Vector3(1f, 0f, 0f), up = this * new Vector3(0f, 1f, 0f);
+            double pitch = Math.Asin(Math.Clamp(-forward.y, -1f, 1f));
+            if (Math.Abs(forward.y) > 0.9999f) return Angles(pitch, Math.Atan2(-right.z, right.x), 0);
+            return Angles(pitch, Math.Atan2(forward.x, forward.z), Math.Atan2(right.y, up.y));
         }
     }
 
-    public struct Vector3
-    {
-        public float x, y, z;
+    private static Vector3 Angles(double _x, double _y, double _z) =>
+        new Vector3(Mathf.Repeat((float)_x * Mathf.Rad2Deg, 360f), Mathf.Repeat((float)_y * Mathf.Rad2Deg, 360f), Mathf.Repeat((float)_z * Mathf.Rad2Deg, 360f));
 
-        public Vector3(float _x, float _y, float _z)
-        {
-            x = _x;
-            y = _y;
-            z = _z;
-        }
-
-        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-        public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
-
-        public static Vector3 operator +(Vector3 _a, Vector3 _b) { return new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z); }
-        public static Vector3 operator -(Vector3 _a, Vector3 _b) { return new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z); }
-        public static Vector3 operator *(Vector3 _a, float _d) { return new Vector3(_a.x * _d, _a.y * _d, _a.z * _d); }
-        public static Vector3 operator *(float _d, Vector3 _a) { return _a * _d; }
-
-        public static float Distance(Vector3 _a, Vector3 _b)
-        {
-            return Numerics.Vector3.Distance(_a, _b);
-        }
-
-        public static Vector3 Lerp(Vector3 _a, Vector3 _b, float _t)
-        {
-            return _a + (_b - _a) * Mathf.Clamp01(_t);
-        }
-
-        public static implicit operator Numerics.Vector3(Vector3 _v) { return new Numerics.Vector3(_v.x, _v.y, _v.z); }
-        public static implicit operator Vector3(Numerics.Vector3 _v) { return new Vector3(_v.X, _v.Y, _v.Z); }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
+    /// <summary>Faces _forward with the world's up kept up; a zero vector gives identity.</summary>
+    public static Quaternion LookRotation(Vector3 _forward) {
+        float length = Numerics.Vector3.Distance(_forward, Numerics.Vector3.Zero);
+        if (length < 1e-6f) return identity;
+        return Euler((float)Math.Asin(-_forward.y / length) * Mathf.Rad2Deg, (float)Math.Atan2(_forward.x, _forward.z) * Mathf.Rad2Deg, 0f);
     }
 
-    public struct Quaternion
-    {
-        public float x, y, z, w;
+    public static Quaternion SlerpUnclamped(Quaternion _a, Quaternion _b, float _t) => Numerics.Quaternion.Slerp(_a, _b, _t);
+    internal static Quaternion Inverse(Quaternion _rotation) => Numerics.Quaternion.Inverse(_rotation);
+    public static Vector3 operator *(Quaternion _rotation, Vector3 _point) => Numerics.Vector3.Transform(_point, _rotation);
+    public static Quaternion operator *(Quaternion _a, Quaternion _b) => Numerics.Quaternion.Multiply(_a, _b);
+    public static implicit operator Numerics.Quaternion(Quaternion _q) => new Numerics.Quaternion(_q.x, _q.y, _q.z, _q.w);
+    public static implicit operator Quaternion(Numerics.Quaternion _q) => new Quaternion(_q.X, _q.Y, _q.Z, _q.W);
+}
 
-        public Quaternion(float _x, float _y, float _z, float _w)
-        {
-            x = _x;
-            y = _y;
-            z = _z;
-            w = _w;
-        }
+public static class Mathf {
+    public const float PI = (float)Math.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
 
-        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+    public static float Cos(float _f) => (float)Math.Cos(_f);
+    public static float Abs(float _f) => Math.Abs(_f);
+    public static int Min(int _a, int _b) => Math.Min(_a, _b);
+    public static float Min(float _a, float _b) => Math.Min(_a, _b);
+    public static int Max(int _a, int _b) => Math.Max(_a, _b);
+    public static int RoundToInt(float _f) => (int)Math.Round(_f);
+    public static int FloorToInt(float _f) => (int)Math.Floor(_f);
+    public static float Clamp01(float _f) => Math.Clamp(_f, 0f, 1f);
+    public static float Lerp(float _a, float _b, float _t) => _a + (_b - _a) * Clamp01(_t);
+    public static float Repeat(float _t, float _length) => Math.Clamp(_t - (float)Math.Floor(_t / _length) * _length, 0f, _length);
 
-        // As in Unity: z first, then x, then y, in degrees.
-        public static Quaternion Euler(float _x, float _y, float _z)
-        {
-            return Numerics.Quaternion.CreateFromYawPitchRoll(_y * Mathf.Deg2Rad, _x * Mathf.Deg2Rad, _z * Mathf.Deg2Rad);
-        }
-
-        public static Quaternion Euler(Vector3 _euler)
-        {
-            return Euler(_euler.x, _euler.y, _euler.z);
-        }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                Vector3 forward = this * new Vector3(0f, 0f, 1f), right = this * new Vector3(1f, 0f, 0f), up = this * new Vector3(0f, 1f, 0f);
-                float pitch = (float)Math.Asin(Math.Clamp(-forward.y, -1f, 1f));
-                if (Math.Abs(forward.y) > 0.9999f)
-                    return Angles(pitch, (float)Math.Atan2(-right.z, right.x), 0f);
-                return Angles(pitch, (float)Math.Atan2(forward.x, forward.z), (float)Math.Atan2(right.y, up.y));
-            }
-        }
-
-        private static Vector3 Angles(float _x, float _y, float _z)
-        {
-            return new Vector3(Mathf.Repeat(_x * Mathf.Rad2Deg, 360f), Mathf.Repeat(_y * Mathf.Rad2Deg, 360f), Mathf.Repeat(_z * Mathf.Rad2Deg, 360f));
-        }
-
-        /// <summary>Faces _forward with the world's up kept up; a zero vector gives identity.</summary>
-        public static Quaternion LookRotation(Vector3 _forward)
-        {
-            float length = Numerics.Vector3.Distance(_forward, Numerics.Vector3.Zero);
-            if (length < 1e-6f) return identity;
-            return Euler((float)Math.Asin(-_forward.y / length) * Mathf.Rad2Deg, (float)Math.Atan2(_forward.x, _forward.z) * Mathf.Rad2Deg, 0f);
-        }
-
-        public static Quaternion SlerpUnclamped(Quaternion _a, Quaternion _b, float _t)
-        {
-            return Numerics.Quaternion.Slerp(_a, _b, _t);
-        }
-
-        internal static Quaternion Inverse(Quaternion _rotation)
-        {
-            return Numerics.Quaternion.Inverse(_rotation);
-        }
-
-        public static Vector3 operator *(Quaternion _rotation, Vector3 _point)
-        {
-            return Numerics.Vector3.Transform(_point, _rotation);
-        }
-
-        public static Quaternion operator *(Quaternion _a, Quaternion _b)
-        {
-            return Numerics.Quaternion.Multiply(_a, _b);
-        }
-
-        public static implicit operator Numerics.Quaternion(Quaternion _q) { return new Numerics.Quaternion(_q.x, _q.y, _q.z, _q.w); }
-        public static implicit operator Quaternion(Numerics.Quaternion _q) { return new Quaternion(_q.X, _q.Y, _q.Z, _q.W); }
+    /// <summary>The shortest signed difference between two angles, in degrees.</summary>
+    public static float DeltaAngle(float _current, float _target) {
+        float delta = Repeat(_target - _current, 360f);
+        return delta > 180f ? delta - 360f : delta;
     }
 
-    public static class Mathf
-    {
-        public const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
+    public static float LerpAngle(float _a, float _b, float _t) => _a + DeltaAngle(_a, _b) * Clamp01(_t);
 
-        public static float Cos(float _f) { return (float)Math.Cos(_f); }
-        public static float Abs(float _f) { return Math.Abs(_f); }
-        public static int Min(int _a, int _b) { return Math.Min(_a, _b); }
-        public static float Min(float _a, float _b) { return Math.Min(_a, _b); }
-        public static int Max(int _a, int _b) { return Math.Max(_a, _b); }
-        public static int RoundToInt(float _f) { return (int)Math.Round(_f); }
-        public static int FloorToInt(float _f) { return (int)Math.Floor(_f); }
-        public static float Clamp01(float _f) { return Math.Clamp(_f, 0f, 1f); }
-        public static float Lerp(float _a, float _b, float _t) { return _a + (_b - _a) * Clamp01(_t); }
+    public static float MoveTowards(float _current, float _target, float _maxDelta) =>
+        Math.Abs(_target - _current) <= _maxDelta ? _target : _current + Math.Sign(_target - _current) * _maxDelta;
+}
 
-        public static float Repeat(float _t, float _length)
-        {
-            return Math.Clamp(_t - (float)Math.Floor(_t / _length) * _length, 0f, _length);
-        }
+public struct Color {
+    public float r, g, b, a;
+    public Color(float _r, float _g, float _b, float _a) { r = _r; g = _g; b = _b; a = _a; }
 
-        /// <summary>The shortest signed difference between two angles, in degrees.</summary>
-        public static float DeltaAngle(float _current, float _target)
-        {
-            float delta = Repeat(_target - _current, 360f);
-            return delta > 180f ? delta - 360f : delta;
-        }
-
-        public static float LerpAngle(float _a, float _b, float _t)
-        {
-            return _a + DeltaAngle(_a, _b) * Clamp01(_t);
-        }
-
-        public static float MoveTowards(float _current, float _target, float _maxDelta)
-        {
-            return Math.Abs(_target - _current) <= _maxDelta ? _target : _current + Math.Sign(_target - _current) * _maxDelta;
-        }
-    }
-
-    public struct Color
-    {
-        public float r, g, b, a;
-
-        public Color(float _r, float _g, float _b, float _a)
-        {
-            r = _r;
-            g = _g;
-            b = _b;
-            a = _a;
-        }
-
-        public static Color Lerp(Color _a, Color _b, float _t)
-        {
-            _t = Mathf.Clamp01(_t);
-            return new Color(_a.r + (_b.r - _a.r) * _t, _a.g + (_b.g - _a.g) * _t, _a.b + (_b.b - _a.b) * _t, _a.a + (_b.a - _a.a) * _t);
-        }
+    public static Color Lerp(Color _a, Color _b, float _t) {
+        _t = Mathf.Clamp01(_t);
+        return new Color(_a.r + (_b.r - _a.r) * _t, _a.g + (_b.g - _a.g) * _t, _a.b + (_b.b - _a.b) * _t, _a.a + (_b.a - _a.a) * _t);
     }
 }

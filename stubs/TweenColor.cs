@@ -5,34 +5,24 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class TweenColor : MonoBehaviour
-{
+public class TweenColor : MonoBehaviour {
     public Color from, to;
     public float duration = 1f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     private float factor;
     private bool playing;
 
-    public void SetStartToCurrentValue()
-    {
-        from = GetComponent<Graphic>().color;
-    }
+    public void SetStartToCurrentValue() => from = GetComponent<Graphic>().color;
+    public void PlayForward() => playing = true;
 
-    public void ResetToBeginning()
-    {
+    public void ResetToBeginning() {
         factor = 0f;
         GetComponent<Graphic>().color = from;
     }
 
-    public void PlayForward()
-    {
-        playing = true;
-    }
-
-    void Update()
-    {
+    void Update() {
         if (!playing) return;
-        factor = duration > 0f ? Mathf.Min(1f, factor + Time.deltaTime / duration) : 1f;
+        factor = Mathf.Min(1f, factor + Time.deltaTime / duration);
         GetComponent<Graphic>().color = Color.Lerp(from, to, factor);
         if (factor < 1f) return;
         playing = false;
@@ -40,19 +30,9 @@ public class TweenColor : MonoBehaviour
     }
 }
 
-public class EventDelegate
-{
+public class EventDelegate {
     public delegate void Callback();
-
     private readonly Callback callback;
-
-    public EventDelegate(Callback _callback)
-    {
-        callback = _callback;
-    }
-
-    public void Execute()
-    {
-        callback();
-    }
+    public EventDelegate(Callback _callback) => callback = _callback;
+    public void Execute() => callback();
 }

@@ -4,71 +4,51 @@ using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
-namespace UnityEngine.UI
-{
-    public class Graphic : MonoBehaviour
-    {
+namespace UnityEngine.UI {
+    public class Graphic : MonoBehaviour {
         public Color color = new Color(1f, 1f, 1f, 1f);
         public bool raycastTarget = true;
         public Material material;
     }
 
-    public class Image : Graphic
-    {
+    public class Image : Graphic {
         public Sprite sprite;
         public float fillAmount = 1f;
     }
 
-    public class Text : Graphic
-    {
+    public class Text : Graphic {
         public string text = "";
     }
 
-    public class Button : MonoBehaviour, IPointerClickHandler
-    {
+    public class Button : MonoBehaviour, IPointerClickHandler {
         public UnityEvent onClick = new UnityEvent();
 
-        public void OnPointerClick(PointerEventData _eventData)
-        {
+        public void OnPointerClick(PointerEventData _eventData) {
             if (isActiveAndEnabled) onClick.Invoke();
         }
     }
 }
 
-namespace UnityEngine.Events
-{
+namespace UnityEngine.Events {
     public delegate void UnityAction();
 
-    public class UnityEvent
-    {
+    public class UnityEvent {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction _call) => listeners.Add(_call);
+        public void RemoveAllListeners() => listeners.Clear();
 
-        public void AddListener(UnityAction _call)
-        {
-            listeners.Add(_call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
-        public void Invoke()
-        {
+        public void Invoke() {
             foreach (UnityAction call in listeners.ToArray()) call();
         }
     }
 }
 
-namespace UnityEngine.EventSystems
-{
-    public interface IPointerClickHandler
-    {
+namespace UnityEngine.EventSystems {
+    public interface IPointerClickHandler {
         void OnPointerClick(PointerEventData _eventData);
     }
 
-    public class PointerEventData
-    {
+    public class PointerEventData {
         public Vector2 position;
     }
 }

@@ -2,9 +2,7 @@ using UnityEngine;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// The base of every element of the game's interface.
-    /// </summary>
+    /// <summary>The base of every element of the game's interface.</summary>
     public class GUIElementBase : MonoBehaviour
     {
     }

@@ -4,10 +4,7 @@ using UnityEngine;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// Knows the windows under it, open or not, and runs queued calls once no window of the
-    /// counted kinds is open.
-    /// </summary>
+    /// <summary>Knows the windows under it, open or not, and runs calls queued until they close.</summary>
     public class GUIManager : MonoBehaviour
     {
         public static GUIManager Instance { get; private set; }
@@ -31,9 +28,7 @@ namespace Mimenia.SDK.GUI
             return null;
         }
 
-        /// <summary>
-        /// Whether an open window is left once each kind whose flag is true is left out.
-        /// </summary>
+        // Whether an open window is left once each kind whose flag is true is left out.
         public bool AnyWindowsOpened(bool _skipManualCloseOnly, bool _skipNoCloseallOnOpen, bool _skipHideDarkBack, bool _skipTransparentBack)
         {
             foreach (WindowBase window in windows)
@@ -50,9 +45,7 @@ namespace Mimenia.SDK.GUI
             return false;
         }
 
-        /// <summary>
-        /// ManualCloseOnly windows are closed only when forced; a window may still refuse.
-        /// </summary>
+        // ManualCloseOnly windows are closed only when forced; a window may still refuse.
         public void CloseAllWindows(bool _force)
         {
             foreach (WindowBase window in windows)
@@ -62,9 +55,7 @@ namespace Mimenia.SDK.GUI
             }
         }
 
-        /// <summary>
-        /// Runs the action once, on the first frame where no window of the counted kinds is open.
-        /// </summary>
+        // Runs the action once, on the first frame where no window of the counted kinds is open.
         public void CallInQueue(Action _action, bool _skipManualCloseOnly, bool _skipNoCloseallOnOpen, bool _skipHideDarkBack, bool _skipTransparentBack)
         {
             queue.Add(() => {

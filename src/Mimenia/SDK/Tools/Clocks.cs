@@ -12,16 +12,12 @@ namespace Mimenia.SDK.Tools {
             get { return startTime + (long) Time.realtimeSinceStartup; }
         }
 
-        /// <summary>
-        /// Seconds until time moves on to its next whole second.
-        /// </summary>
+        /// <summary>Seconds until time moves on to its next whole second.</summary>
         public static float tillTick {
             get { return 1f - (Time.realtimeSinceStartup - (long) Time.realtimeSinceStartup); }
         }
 
-        /// <summary>
-        /// "hh:mm:ss"; a negative count shows as zero.
-        /// </summary>
+        /// <summary>"hh:mm:ss"; a negative count shows as zero.</summary>
         public static string SecToTime(long pSeconds) {
             long seconds = Math.Max(0, pSeconds);
             return string.Format("{0:00}:{1:00}:{2:00}", seconds / 3600, seconds / 60 % 60, seconds % 60);

@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 
 namespace Mimenia.SDK.Tools {
-    /// <summary>
-    /// A JSON object: string keys to values.
-    /// </summary>
+    /// <summary>A JSON object: string keys to values.</summary>
     public class JsonObject : Dictionary<string, object> {
     }
 
     public static class JSONHelper {
-        /// <summary>
-        /// The value under pKey as T, or pFallback when the key is missing.
-        /// </summary>
+        /// <summary>The value under pKey as T, or pFallback when the key is missing.</summary>
         public static T Get<T>(JsonObject pData, string pKey, T pFallback) {
             object value;
             if (!pData.TryGetValue(pKey, out value))
