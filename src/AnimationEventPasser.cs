@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Sits beside an animator; the clip's animation event calls PassEvent, which runs OnAnimationEvent.
-/// </summary>
+/// <summary>The clip's animation event calls PassEvent, which runs OnAnimationEvent.</summary>
 public class AnimationEventPasser : MonoBehaviour {
     public Action OnAnimationEvent;
 

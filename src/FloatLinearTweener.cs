@@ -1,15 +1,10 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Moves a value at a constant speed, `range` every `duration` seconds: forward to `to`, or in
-/// reverse to `from`, reporting it on each frame that it moves.
-/// </summary>
+/// <summary>Moves a value at `range` every `duration` seconds, forward to `to` or in reverse to `from`.</summary>
 public class FloatLinearTweener : MonoBehaviour {
 	public float from, to;
-	/// <summary>
-	/// Runs with true once PlayForward has reached `to`, with false once PlayReverse has reached `from`.
-	/// </summary>
+	// Runs with true once forward has reached `to`, with false once reverse has reached `from`.
 	public Action<bool> onFinished;
 
 	private float value, speed;

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// The game's camera: it looks along its own forward at a distance set by the zoom level, and
-/// can follow a transform.
-/// </summary>
+/// <summary>Looks along its forward from the zoom level's distance, following a transform.</summary>
 public class GameCamera : MonoBehaviour {
 	public enum ZoomLevel {
 		Close
@@ -13,8 +10,6 @@ public class GameCamera : MonoBehaviour {
 
 	[SerializeField]
 	protected float closeDistance = 10f;
-	[SerializeField]
-	protected float zoomSpeed = 5f;
 	protected float distance = 30f, targetDistance = 30f;
 	protected Transform target;
 
@@ -34,7 +29,7 @@ public class GameCamera : MonoBehaviour {
 	}
 
 	void LateUpdate() {
-		distance = Mathf.Lerp(distance, targetDistance, zoomSpeed * Time.deltaTime);
+		distance = Mathf.Lerp(distance, targetDistance, 5f * Time.deltaTime);
 		if (target) {
 			transform.position = target.position - transform.rotation * new Vector3(0f, 0f, distance);
 		}

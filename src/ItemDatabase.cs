@@ -7,7 +7,6 @@ public class Item {
     public Sprite icon;
 }
 
-/// <summary>The game's items, found by id.</summary>
 public class ItemDatabase : MonoBehaviour {
     public static ItemDatabase instance;
 

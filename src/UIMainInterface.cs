@@ -2,9 +2,7 @@ using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The main screen's interface, here its special offer button with the time left and the sale.
-/// </summary>
+/// <summary>The main screen's interface: here its special offer button.</summary>
 public class UIMainInterface : MonoBehaviour {
     public static UIMainInterface MainInterface;
 

@@ -6,10 +6,7 @@ public class UnitAppearance : MonoBehaviour
 {
     [SerializeField] private string animationState = "idle";
 
-    /// <summary>
-    /// Stops the old routine and starts on owner a loop that replays the unit's animation, so it
-    /// runs even while the unit's own scripts are disabled. Does nothing for a null unit.
-    /// </summary>
+    // Stops the old routine and starts on owner a loop that replays the unit's animation.
     public static void StartAnimationLoop(UnitAppearance unit, MonoBehaviour owner, ref Coroutine routine)
     {
         if (unit == null)

@@ -61,7 +61,7 @@ public class Vehicle : MonoBehaviour {
 		int __pathBezierNodeIndex = path.nodes.IndexOf(__pathBezierNode) == 0 ? 1 : path.nodes.IndexOf(__pathBezierNode);
 		var __pathLength = Vector3.Distance(transform.position, __pathBezierNode.position);
 		if (IsPathReversed) {
-			for (int i = __pathBezierNodeIndex; i < reversePath.nodes.Length - 1; i++) {
+			for (int i = __pathBezierNodeIndex; i < path.nodes.Length - 1; i++) {
 				__pathLength += Vector3.Distance(path.nodes[i].position, path.nodes[i-1].position);
 			}
 		}else{

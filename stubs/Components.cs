@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's built-in components and assets, not Unity's code: the members
-// the game's scripts call, simplified: nothing is drawn, simulated or imported.
+// Stand-in for the Unity engine's built-in components and assets, not Unity's code: nothing is
+// drawn, simulated or imported.
 using System.Collections.Generic;
 using System.IO;
 

@@ -187,14 +187,12 @@ public class MonoBehaviour : Behaviour {
     }
 }
 
-public class YieldInstruction { }
-
-public sealed class WaitForSeconds : YieldInstruction {
+public sealed class WaitForSeconds {
     internal readonly float seconds;
     public WaitForSeconds(float _seconds) => seconds = _seconds;
 }
 
-public sealed class Coroutine : YieldInstruction {
+public sealed class Coroutine {
     internal MonoBehaviour owner;
     internal IEnumerator routine;
     internal string method;

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's math types, not Unity's code: the members the game's scripts
-// call, with the quaternion work handed to System.Numerics.
+// Stand-in for the Unity engine's math types, not Unity's code; quaternions are System.Numerics'.
 using System;
 using Numerics = System.Numerics;
 
@@ -42,14 +41,12 @@ public struct Quaternion {
     public Vector3 eulerAngles {
         get {
             Vector3 forward = this * new Vector3(0f, 0f, 1f), right = this * new Vector3(1f, 0f, 0f), up = this * new Vector3(0f, 1f, 0f);
-            double pitch = Math.Asin(Math.Clamp(-forward.y, -1f, 1f));
-            if (Math.Abs(forward.y) > 0.9999f) return Angles(pitch, Math.Atan2(-right.z, right.x), 0);
-            return Angles(pitch, Math.Atan2(forward.x, forward.z), Math.Atan2(right.y, up.y));
+            bool upright = Math.Abs(forward.y) < 0.9999f;
+            Vector3 angles = new Vector3((float)Math.Asin(Math.Clamp(-forward.y, -1f, 1f)), (float)(upright ? Math.Atan2(forward.x, forward.z) : Math.Atan2(-right.z, right.x)),
+                upright ? (float)Math.Atan2(right.y, up.y) : 0f) * Mathf.Rad2Deg;
+            return new Vector3(Mathf.Repeat(angles.x, 360f), Mathf.Repeat(angles.y, 360f), Mathf.Repeat(angles.z, 360f));
         }
     }
-
-    private static Vector3 Angles(double _x, double _y, double _z) =>
-        new Vector3(Mathf.Repeat((float)_x * Mathf.Rad2Deg, 360f), Mathf.Repeat((float)_y * Mathf.Rad2Deg, 360f), Mathf.Repeat((float)_z * Mathf.Rad2Deg, 360f));
 
     /// <summary>Faces _forward with the world's up kept up; a zero vector gives identity.</summary>
     public static Quaternion LookRotation(Vector3 _forward) {

@@ -1,5 +1,4 @@
-// Stand-in for the A* Pathfinding Project's RVOController, not its code: a component and nothing
-// more, since the game only disables it on the copies it shows in windows.
+// Stand-in for the A* Pathfinding Project's RVOController, not its code: a component, nothing more.
 namespace Pathfinding.RVO;
 
 public class RVOController : UnityEngine.MonoBehaviour { }

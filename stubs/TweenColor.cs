@@ -1,6 +1,5 @@
-// Stand-in for NGUI's TweenColor and EventDelegate, not NGUI's code: once played, the tween moves
-// the colour of the Graphic on its GameObject from `from` to `to` over `duration` seconds, then
-// runs onFinished.
+// Stand-in for NGUI's TweenColor and EventDelegate, not NGUI's code: the tween moves its
+// Graphic's colour from `from` to `to` over `duration` seconds, then runs onFinished.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

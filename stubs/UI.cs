@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's UI, events and event system, not Unity's code: the members the
-// game's scripts call. Nothing is drawn; the host delivers taps through Host.Click.
+// Stand-in for the Unity engine's UI, events and event system, not Unity's code. Nothing is
+// drawn; the host delivers taps through Host.Click.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

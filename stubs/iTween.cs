@@ -1,7 +1,7 @@
-// Stand-in for the iTween library, not its code: the path helpers the game's vehicles call,
-// written from their callers. No iTween tweens run here, so Stop has nothing to stop.
+// Stand-in for the iTween library, not its code: the path helpers the vehicles call.
 using UnityEngine;
 
+// No iTween tweens run here, so Stop has nothing to stop.
 public static class iTween {
     public static void Stop(GameObject _target) { }
 

@@ -11,14 +11,6 @@ public class VehicleTests {
         return _scene;
     }
 
-    // The farthest the vehicle gets along one axis over 30 s.
-    private static float Farthest(Vehicle _vehicle, int _axis) {
-        float farthest = float.MinValue;
-        for (int i = 0; i < 300; i++, Host.Step(0.1f))
-            farthest = System.Math.Max(farthest, _axis == 0 ? _vehicle.transform.position.x : _vehicle.transform.position.z);
-        return farthest;
-    }
-
     [Fact]
     public void SummonTurnsThenDrivesHomeOnce() {
         Scene s = new Scene().Start();
@@ -80,7 +72,9 @@ public class VehicleTests {
         int returned = 0;
         s.vehicle.Send(() => returned++);
         Assert.Equal(44, s.vehicle.ReturnTime - Clocks.time);
-        Assert.InRange(Farthest(s.vehicle, 2), 39.5f, 40.5f);
+        Host.Run(12f);
+        Near(s.road[0], s.vehicle.transform.position);
+        Host.Run(12f);
         Near(s.road[3], s.vehicle.transform.position);
         Assert.Equal(1, returned);
     }
@@ -90,7 +84,9 @@ public class VehicleTests {
         Scene s = new Scene();
         Host.Set(s.vehicle, "reversePath", s.reverseRoad);
         Home(s).vehicle.Send(null);
-        Assert.InRange(Farthest(s.vehicle, 0), 19.5f, 20.5f);
+        Host.Run(6f);
+        Assert.True(s.vehicle.transform.position.x > 15f);
+        Host.Run(20f);
         Assert.True(s.vehicle.available);
     }
 

@@ -2,10 +2,7 @@ using UnityEngine;
 
 namespace Mimenia.SDK.GUI
 {
-    /// <summary>
-    /// A window is open while its GameObject is active. Unless its settings hide it, the backdrop
-    /// is shown behind it while it is open.
-    /// </summary>
+    /// <summary>A window is open while its GameObject is active, mostly over the backdrop.</summary>
     public class WindowBase : GUIElementBase
     {
         [System.Flags]

@@ -4,9 +4,7 @@ using UnityEngine;
 
 namespace Mimenia.SDK.IAP {
     public static class IAPWrapper {
-        /// <summary>
-        /// Asks the store for the bundle; only a paid purchase adds to BuySum and is reported.
-        /// </summary>
+        // Asks the store; only a paid purchase adds to BuySum and is reported.
         public static void Purchase(string pTag) {
             VirtualGood good = BankBundles.getByTag(pTag);
             if (good == null || !BillingService.Purchase(pTag))

@@ -214,7 +214,7 @@ namespace Mimenia.SDK.IAP {
                     }
 
                     if (Offer != null && timeout > 0) {
-                        if (Offer.Cooldown - Clocks.time < timeout) {
+                        if (Offer.Cooldown + Clocks.time < timeout) {
                             Offer = null;
                             continue;
                         }

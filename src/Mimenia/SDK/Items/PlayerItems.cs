@@ -3,7 +3,6 @@ using Mimenia.SDK.IAP;
 
 namespace Mimenia.SDK.Items {
     public static class PlayerItems {
-        /// <summary>Raised for each completed purchase.</summary>
         public static event Action<VirtualGood> OnGlobalPurchased;
 
         public static void Purchased(VirtualGood pGood) {

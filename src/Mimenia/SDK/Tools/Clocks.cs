@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 
 namespace Mimenia.SDK.Tools {
-    /// <summary>
-    /// The game's clock in unix seconds: the time at start moved on by the engine's real time.
-    /// </summary>
+    /// <summary>Unix seconds: the time at start moved on by the engine's real time.</summary>
     public static class Clocks {
         private static readonly long startTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 namespace Mimenia.SDK.Tools {
-    /// <summary>A JSON object: string keys to values.</summary>
     public class JsonObject : Dictionary<string, object> {
     }
 
