@@ -24,7 +24,6 @@ public class Scene {
     public Text friendlyText, friendlyReward, snowCount;
     public Animator trainingAnimator, okAnimator;
     public GameObject mobParent;
-    public SpecialOffers offers;
     public Tractor vehicle;
     public BezierPath road, reverseRoad, firstRoad;
     public Transform tiltPivot, wigglePivot;
@@ -93,7 +92,7 @@ public class Scene {
             "offerTimeText", mainOfferTime = Label("OfferTime", mainInterface.transform),
             "offerSaleText", mainOfferSale = Label("OfferSale", mainInterface.transform));
         Host.Set(Add<ItemDatabase>("Items", null), "items", new List<Item> { new Item { id = 1, icon = new Sprite { name = "diamond" } } });
-        offers = Add<SpecialOffers>("Offers", null);
+        SpecialOffers offers = Add<SpecialOffers>("Offers", null);
         offers.offers = new List<OfferType> {
             new OfferType { _tag = "diamonds_big", _baseTag = "diamonds", LevelStart = 5, offerTime = 60, Cooldown = 30 },
             new OfferType { _tag = "diamonds_payer", _baseTag = "diamonds", LevelStart = 1, CheckPays = true, minPays = 1, maxPays = 50, offerTime = 60, Cooldown = 30 },
