@@ -279,8 +279,6 @@ public static class Host {
         throw new MissingFieldException(_target.GetType().Name, _field);
     }
 
-    public static void Focus(bool _hasFocus) => Send(Behaviours(), "OnApplicationFocus", _hasFocus);
-
     /// <summary>A tap on the object, when its graphic takes taps.</summary>
     public static void Click(GameObject _target, Vector2 _position = default(Vector2)) {
         Graphic graphic = _target.GetComponent<Graphic>();
