@@ -92,7 +92,7 @@ public class Vehicle : MonoBehaviour {
 
 	protected virtual void OnDestroy() {
 		var type = GetType();
-		if (Vehicles[type] == this) {
+		if (Vehicles.ContainsKey(type) && Vehicles[type] == this) {
 			Vehicles.Remove(type);
 		}
 	}
@@ -137,6 +137,7 @@ public class Vehicle : MonoBehaviour {
 
 		IsGoingBack = true;
 
+		onReturn -= onReturnOnce;
 		onReturnOnce = _onReturn;
 		if (onReturnOnce != null) {
 			onReturn += onReturnOnce;
@@ -166,6 +167,7 @@ public class Vehicle : MonoBehaviour {
 		IsPathReversed = false;
 		IsGoingBack = false;
 
+		this.onReturn -= onReturnOnce;
 		onReturnOnce = onReturn;
 		if (onReturnOnce != null) {
 			this.onReturn += onReturnOnce;

@@ -109,7 +109,7 @@ public class WindowWithMob : Mimenia.SDK.GUI.WindowBase
         // mobParent.
         therapist.transform.SetParent(mobParent.transform, false);
         therapist.transform.localPosition = Vector3.zero;
-        therapist.transform.rotation = new Quaternion(0, 0, 0, 0);
+        therapist.transform.rotation = Quaternion.identity;
        
         therapist.SetActive(true);
 

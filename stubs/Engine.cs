@@ -391,6 +391,7 @@ public class Transform : Component {
 
     internal List<Transform> Siblings() => parent != null ? parent.children : Host.roots;
     public int GetSiblingIndex() => Siblings().IndexOf(this);
+    public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
     public void SetSiblingIndex(int _index) {
         List<Transform> siblings = Siblings();

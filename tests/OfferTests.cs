@@ -32,6 +32,9 @@ public class OfferTests {
         Assert.False(Shown(s.offerWindow) || Shown(s.mainInterface.SpecialOfferButton));
         Host.Run(30f, 0.5f);
         Assert.True(Shown(s.mainInterface.SpecialOfferButton));
+        // Ended in one long frame, it still starts the cooldown.
+        Host.Run(140f, 70f);
+        Assert.True(SpecialOffers.timeout > Clocks.time);
     }
 
     [Fact]

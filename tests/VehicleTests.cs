@@ -77,6 +77,11 @@ public class VehicleTests {
         Host.Run(12f);
         Near(s.road[3], s.vehicle.transform.position);
         Assert.Equal(1, returned);
+        // Summoned back early, the send's one-shot handler goes.
+        s.vehicle.Send(() => returned++);
+        s.vehicle.Summon();
+        Host.Run(30f);
+        Assert.Equal((1, true), (returned, s.vehicle.available));
     }
 
     [Fact]

@@ -31,7 +31,8 @@ public class WindowTests {
         s.roadEditor.Open();
         Assert.Equal(s.mobWindow.transform.GetSiblingIndex() - 1, s.backdrop.transform.GetSiblingIndex());
 
-        WindowBackground.Show(true, s.mobWindow);
+        WindowBackground.Show(true, s.trainingWindow);
+        Assert.Equal(s.trainingWindow.transform.GetSiblingIndex() - 1, s.backdrop.transform.GetSiblingIndex());
         Host.Run(0.5f);
         Assert.Equal(0.4f, s.backImage.color.a, 3);
         WindowBackground.ShowTransparent(s.mobWindow);
@@ -108,6 +109,7 @@ public class WindowTests {
         s.mobWindow.ShowMob();
         GameObject mob = Assert.Single(s.mobParent.GetComponentsInChildren<UnitAppearance>(true)).gameObject;
         Assert.Equal("Cow", mob.name);
+        Assert.Equal(Quaternion.identity, mob.transform.rotation);
         Assert.All(mob.GetComponentsInChildren<Behaviour>(true), _script => Assert.False(_script.enabled && !(_script is Animator)));
         Assert.False(mob.GetComponent<BoxCollider>().enabled);
         Assert.All(mob.GetComponentsInChildren<Transform>(true), _child => Assert.Equal(5, _child.gameObject.layer));

@@ -86,7 +86,8 @@ namespace Mimenia.SDK.GUI
                 transform.SetParent(_windowTransform.parent);
                 // Placed one index before the window under the same parent, so it draws just
                 // behind that window.
-                transform.SetSiblingIndex(_windowTransform.GetSiblingIndex() - 1);
+                transform.SetAsLastSibling();
+                transform.SetSiblingIndex(_windowTransform.GetSiblingIndex());
 		    }
 		    else
 		    {

@@ -145,8 +145,8 @@ namespace Mimenia.SDK.IAP {
             if (_tm > 0)
                 _tm -= Time.deltaTime;
             else {
-                if (active) {
-                    // While an offer is active, it is re-checked on each clock tick.
+                if (active || Offer != null && timeout < 0) {
+                    // While an offer is active or ended with no cooldown yet, it is re-checked each tick.
                     _tm = Clocks.tillTick;
 
                     if (offertime <= Clocks.time) {
