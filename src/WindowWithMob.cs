@@ -53,9 +53,9 @@ public class WindowWithMob : Mimenia.SDK.GUI.WindowBase
 
     private void SetMobsPrefab(GameObject prefab)
     {
-        GameObject therapist = GameObject.Instantiate(prefab as GameObject);
+        GameObject mob = GameObject.Instantiate(prefab);
 
-        UnitAppearance unitAppearance = therapist.GetComponent<UnitAppearance>();
+        UnitAppearance unitAppearance = mob.GetComponent<UnitAppearance>();
         if (unitAppearance != null)
         {
             // Gameplay components are disabled so the copy only poses: no billboard, yard logic,
@@ -63,31 +63,31 @@ public class WindowWithMob : Mimenia.SDK.GUI.WindowBase
             unitAppearance.enabled = false;
         }
 
-        Billboard unitBillboard = therapist.GetComponent<Billboard>();
+        Billboard unitBillboard = mob.GetComponent<Billboard>();
         if (unitBillboard != null)
         {
             unitBillboard.enabled = false;
         }
 
-        YardUnit unitYardUnit = therapist.GetComponent<YardUnit>();
+        YardUnit unitYardUnit = mob.GetComponent<YardUnit>();
         if (unitYardUnit != null)
         {
             unitYardUnit.enabled = false;
         }
 
-        BoxCollider unitBoxCollider = therapist.GetComponent<BoxCollider>();
+        BoxCollider unitBoxCollider = mob.GetComponent<BoxCollider>();
         if (unitBoxCollider != null)
         {
             unitBoxCollider.enabled = false;
         }
 
-        ClickerObject clickerObject = therapist.GetComponent<ClickerObject>();
+        ClickerObject clickerObject = mob.GetComponent<ClickerObject>();
         if (clickerObject != null)
         {
             clickerObject.enabled = false;
         }
 
-        Pathfinding.RVO.RVOController rvoController = therapist.GetComponent<Pathfinding.RVO.RVOController>();
+        Pathfinding.RVO.RVOController rvoController = mob.GetComponent<Pathfinding.RVO.RVOController>();
         if (rvoController != null)
         {
             rvoController.enabled = false;
@@ -95,27 +95,27 @@ public class WindowWithMob : Mimenia.SDK.GUI.WindowBase
 
         // Layer 5 is Unity's built-in UI layer. The whole hierarchy is switched so every child
         // renders with the window.
-        therapist.gameObject.layer = 5;
-        therapist.name = mobEntityData.name;
+        mob.gameObject.layer = 5;
+        mob.name = mobEntityData.name;
 
-        Transform[] children = therapist.GetComponentsInChildren<Transform>(true);
-        therapist.layer = 5;
+        Transform[] children = mob.GetComponentsInChildren<Transform>(true);
+        mob.layer = 5;
         foreach (Transform trans in children)
             trans.gameObject.layer = 5;
 
-        therapist.SetActive(false);
+        mob.SetActive(false);
 
         // worldPositionStays is false, so the copy keeps its local transform relative to
         // mobParent.
-        therapist.transform.SetParent(mobParent.transform, false);
-        therapist.transform.localPosition = Vector3.zero;
-        therapist.transform.rotation = Quaternion.identity;
+        mob.transform.SetParent(mobParent.transform, false);
+        mob.transform.localPosition = Vector3.zero;
+        mob.transform.rotation = Quaternion.identity;
        
-        therapist.SetActive(true);
+        mob.SetActive(true);
 
-        allMobs.Add(therapist);
+        allMobs.Add(mob);
 
-        StartClickerAnim(therapist);
+        StartClickerAnim(mob);
     }
 
     public void ShowMob()
