@@ -38,38 +38,37 @@ public class Vehicle : MonoBehaviour {
 	public long ReturnTime = -1;
 
 	protected int TimeInWay(float _length, int mult = 2) {
-		var __pathLength = _length;
-		float _time = __pathLength / speed;
+		float _time = _length / speed;
 		// Padded estimate: length 100 at speed 5 gives 20 s, plus 15 is 35, and with mult 2 that
 		// is 70 s.
 		return mult * (Mathf.RoundToInt(_time) + 15);
 	}
 	protected int TimeInWay(Transform[] path, int mult = 2) {
-		var __pathLength = 0f;
+		var pathLength = 0f;
 		for(int i = 1; i < path.Length - 1; i++) {
-			__pathLength += Vector3.Distance(path[i].position, path[i - 1].position);
+			pathLength += Vector3.Distance(path[i].position, path[i - 1].position);
 		}
-		return TimeInWay(__pathLength, mult);
+		return TimeInWay(pathLength, mult);
 	}
 	public int TimeInWay() {
-		var __pathBezierNode = path.nodes.First();
+		var nearestNode = path.nodes.First();
 		foreach (var _node in path.nodes) {
-			if(Vector3.Distance(transform.position, _node.position) < Vector3.Distance(transform.position, __pathBezierNode.position)) {
-				__pathBezierNode = _node;
+			if(Vector3.Distance(transform.position, _node.position) < Vector3.Distance(transform.position, nearestNode.position)) {
+				nearestNode = _node;
 			}
 		}
-		int __pathBezierNodeIndex = path.nodes.IndexOf(__pathBezierNode) == 0 ? 1 : path.nodes.IndexOf(__pathBezierNode);
-		var __pathLength = Vector3.Distance(transform.position, __pathBezierNode.position);
+		int nearestNodeIndex = path.nodes.IndexOf(nearestNode) == 0 ? 1 : path.nodes.IndexOf(nearestNode);
+		var pathLength = Vector3.Distance(transform.position, nearestNode.position);
 		if (IsPathReversed) {
-			for (int i = __pathBezierNodeIndex; i < path.nodes.Length - 1; i++) {
-				__pathLength += Vector3.Distance(path.nodes[i].position, path.nodes[i-1].position);
+			for (int i = nearestNodeIndex; i < path.nodes.Length - 1; i++) {
+				pathLength += Vector3.Distance(path.nodes[i].position, path.nodes[i-1].position);
 			}
 		}else{
-			for (int i = __pathBezierNodeIndex; i < path.nodes.Length - 1; i++) {
-				__pathLength += Vector3.Distance(path.nodes[i].position, path.nodes[i-1].position);
+			for (int i = nearestNodeIndex; i < path.nodes.Length - 1; i++) {
+				pathLength += Vector3.Distance(path.nodes[i].position, path.nodes[i-1].position);
 			}
 		}
-		var _time = __pathLength / speed;
+		var _time = pathLength / speed;
 		return Mathf.RoundToInt(_time) + 5;
 	}
 
@@ -159,7 +158,7 @@ public class Vehicle : MonoBehaviour {
 		}
 	}
 
-	public void Summon(EventHandler onReturn = null, int skipPoints = 0) {
+	public void Summon(EventHandler _onReturn = null, int skipPoints = 0) {
 		if (available || !unlocked) return;
 		if (ReturnTime < 0) {
 			ReturnTime = Clocks.time + TimeInWay(pathFwd.Length, 1);
@@ -167,10 +166,10 @@ public class Vehicle : MonoBehaviour {
 		IsPathReversed = false;
 		IsGoingBack = false;
 
-		this.onReturn -= onReturnOnce;
-		onReturnOnce = onReturn;
+		onReturn -= onReturnOnce;
+		onReturnOnce = _onReturn;
 		if (onReturnOnce != null) {
-			this.onReturn += onReturnOnce;
+			onReturn += onReturnOnce;
 		}
 		if (skipPoints > 0) {
 			List<Transform> _path = new List<Transform>();
@@ -203,7 +202,7 @@ public class Vehicle : MonoBehaviour {
 		// Stops any running tween and path routine so two routines never drive the transform at
 		// once.
 		iTween.Stop(gameObject);
-		Extensions.StopCoroutine(this, ref _pathRoutine);
+		this.StopCoroutine(ref _pathRoutine);
 
 		if (!unlocked) return;
 
@@ -286,7 +285,7 @@ public class Vehicle : MonoBehaviour {
 			// lagging slightly behind the curve.
 			trans.position = Vector3.Lerp(trans.position, pnt, 0.9f);
 
-			OnMove(trans, prev, pnt, Interp(_rotation[target], Extensions.GetClamped(_rotation, (target + 1), default(Quaternion)), u));
+			OnMove(trans, prev, pnt, Interp(_rotation[target], Extensions.GetClamped(_rotation, target + 1, default(Quaternion)), u));
 
 			pos += Time.deltaTime * timestep;
 			yield return null;
@@ -295,7 +294,7 @@ public class Vehicle : MonoBehaviour {
 		// Cleared before PathDone, because PathDone may call Set. That call would otherwise stop
 		// this routine's handle and lose the new routine's handle.
 		_pathRoutine = null;
-		PathDone(trans, trans.position, iTween.Interp(prePath, 1f), Extensions.GetClamped(_rotation, (numSections), default(Quaternion)));
+		PathDone(trans, trans.position, iTween.Interp(prePath, 1f), Extensions.GetClamped(_rotation, numSections, default(Quaternion)));
 		PathDone(_data);
 	}
 
@@ -474,12 +473,12 @@ public class Vehicle : MonoBehaviour {
 			for (int i = 0; i < Path.Length; i++) {
 				// Each prepared point's rotation is blended between the source transforms of the
 				// section it falls in.
-				float pos = (float)i / (Path.Length - 1f);
+				float pos = i / (Path.Length - 1f);
 
 				var target = Mathf.Min(Mathf.FloorToInt(pos * numSections), numSections - 1);
 				float u = pos * numSections - target;
 
-				Rotation[i] = Interp(_path[target], Extensions.GetClamped(_path, (target + 1), (Transform)null), u);
+				Rotation[i] = Interp(_path[target], Extensions.GetClamped(_path, target + 1, null), u);
 			}
 
 			CalculateLength(true);
