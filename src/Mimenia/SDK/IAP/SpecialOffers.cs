@@ -91,7 +91,7 @@ namespace Mimenia.SDK.IAP {
 
         void OnPlayerLoad(Player pPlayer, bool _firstLoad) {
             RefreshOffers(pPlayer.IsCurrent());
-            ReFreshUI();
+            RefreshUI();
 
             // The offer pops up automatically only on the first load; later it opens from the main
             // button.
@@ -101,7 +101,7 @@ namespace Mimenia.SDK.IAP {
         }
 
         void OnApplicationFocus(bool hasFocus) {
-            ReFreshUI();
+            RefreshUI();
             // Makes the next Update re-check at once after focus returns.
             _tm = -1f;
         }
@@ -134,7 +134,7 @@ namespace Mimenia.SDK.IAP {
             }
             else
             {
-                ReFreshUI();
+                RefreshUI();
             }
         }
 
@@ -177,7 +177,7 @@ namespace Mimenia.SDK.IAP {
 
                 Offer = null;
             }
-            ReFreshUI();
+            RefreshUI();
             _tm = Clocks.tillTick;
         }
 
@@ -228,7 +228,7 @@ namespace Mimenia.SDK.IAP {
                     StartOffer(Offer);
                 }
             }
-            ReFreshUI();
+            RefreshUI();
             _tm = 0.5f;
         }
 
@@ -239,10 +239,10 @@ namespace Mimenia.SDK.IAP {
                 offertime = Clocks.time + pOffer.offerTime;
 
             timeout = -1;
-            ReFreshUI();
+            RefreshUI();
         }
 
-        private void ReFreshUI() {
+        private void RefreshUI() {
             if (UIMainInterface.MainInterface == null) return;
 
             // Cleared on every refresh so ShowOffer is attached at most once.
@@ -279,13 +279,13 @@ namespace Mimenia.SDK.IAP {
                     timeout = -1;
                 } else {
                     if (_data.ContainsKey("ot")) {
-                        offertime = JSONHelper.Get(_data, "ot", (long) 0);
+                        offertime = JSONHelper.Get(_data, "ot", 0L);
                     } else {
                         offertime = -1;
                     }
 
                     if (_data.ContainsKey("to")) {
-                        timeout = JSONHelper.Get(_data, "to", (long) 0);;
+                        timeout = JSONHelper.Get(_data, "to", 0L);
                     } else {
                         timeout = -1;
                     }
