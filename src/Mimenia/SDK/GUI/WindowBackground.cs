@@ -154,7 +154,7 @@ namespace Mimenia.SDK.GUI
     /// <summary>
     /// Each helper returns true when its flag bit is set in the settings.
     /// </summary>
-    public static class _WindowssHelper
+    public static class WindowSettingsHelper
     {
         public static bool IsManualCloseOnly(this WindowBase.WindowSettings _settings)
         {
