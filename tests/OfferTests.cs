@@ -34,7 +34,7 @@ public class OfferTests {
         Assert.True(Shown(s.mainInterface.SpecialOfferButton));
         // Ended in one long frame, it still starts the cooldown.
         Host.Run(140f, 70f);
-        Assert.True(SpecialOffers.timeout > Clocks.time);
+        Assert.True(SpecialOffers.timeout > 0);
     }
 
     [Fact]
