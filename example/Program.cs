@@ -3,7 +3,7 @@ using Mimenia.SDK.IAP;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 
-/// <summary>Plays each job as the engine and a player would, and prints a line for what it did.</summary>
+/// <summary>Plays each feature as the engine and a player would, and prints a line for what it did.</summary>
 public static class Program {
     public static void Main() {
         Scene s = new Scene().Start();
@@ -88,5 +88,5 @@ public static class Program {
         Print("tilt, wiggle up, at rest", tilt, wiggle, s.wigglePivot.localPosition.y);
     }
 
-    private static void Print(string _job, params object[] _values) => Console.WriteLine(_job + ": " + string.Join(", ", _values));
+    private static void Print(string _feature, params object[] _values) => Console.WriteLine(_feature + ": " + string.Join(", ", _values));
 }
